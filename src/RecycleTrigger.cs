@@ -1,0 +1,11 @@
+/*
+ * Deactivates any object whose collider leaves this trigger.
+ */
+using UnityEngine;
+
+public class RecycleTrigger : MonoBehaviour {
+
+	void OnTriggerExit (Collider other) {
+        other.gameObject.SetActive(false);
+    }
+}
