@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using EvriDor;
-using EvriDor.Data;
 using EvriDor.Managers;
 
 /// <summary>

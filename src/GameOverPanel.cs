@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using EvriDor;
-using EvriDor.Data;
 using EvriDor.Managers;
 
 public class GameOverPanel : MonoBehaviour

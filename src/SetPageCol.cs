@@ -9,7 +9,6 @@
  */
 using UnityEngine;
 using UnityEngine.UI;
-using EvriDor.Data;
 using EvriDor.Managers;
 using EvriDor.Tools;
 
@@ -47,8 +46,8 @@ public class SetPageCol : MonoBehaviour
         btnSure.onClick.AddListener(BtnSureClick);
 
         // 初始化Slider的value
-        sldMusic.value = DataManager.Instance.GameData.musicVolume;
-        sldSoundEffect.value = DataManager.Instance.GameData.sfxVolume;
+        sldMusic.value = (float)DataManager.Instance.GameData.musicVolume;
+        sldSoundEffect.value = (float)DataManager.Instance.GameData.sfxVolume;
 
         LoadDataBySdk();
     }
@@ -96,16 +95,16 @@ public class SetPageCol : MonoBehaviour
 
         // The filter runs before the emptiness check; either failure shows a toast and returns
         // before anything is saved or submitted.
-        bool isContainsBadWord = welvabex.GaltaBex.isBadWord(inputName.text);
+        bool isContainsBadWord = welvabex.LyGames.isBadWord(inputName.text);
         if (isContainsBadWord)
         {
-            welvabex.GaltaBex.showToast("昵称包含非法字符");
+            welvabex.LyGames.showToast("昵称包含非法字符");
             return;
         }
 
         if (string.IsNullOrEmpty(inputName.text))
         {
-            welvabex.GaltaBex.showToast("昵称不能为空");
+            welvabex.LyGames.showToast("昵称不能为空");
             return;
         }
 
@@ -155,7 +154,7 @@ public class SetPageCol : MonoBehaviour
             if (retcode == 0)
             {
                 Debug.Log("submit USER INFO SUCCESS");
-                welvabex.GaltaBex.showToast("更新成功");
+                welvabex.LyGames.showToast("更新成功");
             }
             else
             {

@@ -8,10 +8,8 @@
  */
 using Newtonsoft.Json;
 using welvabex;
-using wgame;
 using System.Collections;
 using UnityEngine;
-using EvriDor.Scenes;
 using UnityEngine.SceneManagement;
 
 namespace EvriDor.Managers

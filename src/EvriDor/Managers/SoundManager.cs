@@ -173,7 +173,7 @@ namespace EvriDor.Managers
         /// Play sound effect by clip name.
         /// </summary>
         /// <param name="clipName"></param>
-        public void PlaySfx(AudioSourceType sourceType, string clipName, bool isLoop)
+        public void PlaySfx(AudioSourceType sourceType, string clipName, bool isLoop = false)
         {
             // Always plays the first clip of the group at normal pitch; clipName must be a key
             // built by LoadAudioClips.

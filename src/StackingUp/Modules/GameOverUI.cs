@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using EvriDor.Managers;
-using WCommon;
+using EvriDor;
 using EvriDor.Modules;
 using StackingUp.Managers;
 using welvabex;

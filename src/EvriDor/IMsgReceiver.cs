@@ -1,0 +1,9 @@
+/*
+ * Marks a class that registers message callbacks with MsgDispatcher.
+ */
+namespace EvriDor
+{
+    public interface IMsgReceiver
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Marks a class that sends messages through MsgDispatcher.
+ */
+namespace EvriDor
+{
+    public interface IMsgSender
+    {
+    }
+}
