@@ -4,6 +4,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using EvriDor.Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,7 +12,7 @@ using UnityEngine.SceneManagement;
 string folder = Path.GetFullPath(args.Length > 0 ? args[0] : "run-data");
 Directory.CreateDirectory(folder);
 Environment.SetEnvironmentVariable("UNITY_DATA_PATH", folder);
-Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", folder);
+setenv("WELVABEX_DATA_DIR", folder, 1); // the native library reads the process environment
 
 string bootScene = SceneManager.GetActiveScene().name;
 new GameObject("GameLoader").AddComponent<GameLoader>();
@@ -22,3 +23,6 @@ while (SceneManager.GetActiveScene().name == bootScene && clock.Elapsed.TotalSec
     System.Threading.Thread.Sleep(5);
 }
 Console.WriteLine("scene asked for: " + SceneManager.GetActiveScene().name);
+
+[DllImport("libc")]
+static extern int setenv(string name, string value, int overwrite);
