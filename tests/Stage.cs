@@ -16,7 +16,12 @@ namespace Tests
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
             Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", Folder);
+            // The native library reads the C environment, which .NET's own copy doesn't reach on Unix.
+            setenv("WELVABEX_DATA_DIR", Folder, 1);
         }
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
 
         /// <summary>Runs n frames of dt seconds.</summary>
         protected static void Frames(int n, float dt = 1f / 60f)
