@@ -2,6 +2,7 @@
 // stand-ins' settings at a fresh folder before the engine or the native library is first used.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Tests
@@ -16,7 +17,11 @@ namespace Tests
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
             Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", Folder);
+            setenv("WELVABEX_DATA_DIR", Folder, 1); // the native library reads the C environment, which the line above leaves
         }
+
+        [DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
 
         /// <summary>Runs n frames of dt seconds.</summary>
         protected static void Frames(int n, float dt = 1f / 60f)
