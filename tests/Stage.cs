@@ -2,6 +2,7 @@
 // stand-ins' settings at a fresh folder before the engine or the native library is first used.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Tests
@@ -16,7 +17,12 @@ namespace Tests
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
             Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", Folder);
+            // The native stand-in reads its folder with getenv, which the managed setting does not reach on Unix.
+            setenv("WELVABEX_DATA_DIR", Folder, 1);
         }
+
+        [DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
 
         /// <summary>Runs n frames of dt seconds.</summary>
         protected static void Frames(int n, float dt = 1f / 60f)

@@ -125,6 +125,8 @@ namespace UnityEngine
 
         public void SetColor(string name, Color value) { colors[name] = value; }
 
+        public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : Color.clear; }
+
         internal Material Copy()
         {
             Material m = new Material();

@@ -4,8 +4,8 @@
  * GlobalManager.InitializeUI and starts the first round; StackMainUI.ResetGame starts a fresh one.
  * A revive, paid with diamonds (good 1001) at the next price of
  * DataSetter.reviveDiamondPrize_StackingUp or granted by a rewarded video, resumes play. GameOver
- * ends the round: the best score is raised and saved, the score goes to the StackingUp board
- * (Tools.mode_id) and the game-over panel opens.
+ * ends the round: the best score is raised and saved, the game-over panel opens and the score goes
+ * to the StackingUp board (Tools.mode_id).
  */
 using UnityEngine;
 using welvabex;
@@ -163,14 +163,14 @@ namespace StackingUp.Managers
             }
             DataManager.SaveByJson();
 
-            // The block mode leaves its own board in rankID; the game-over panel reads this one.
+            // The block mode leaves its own board in rankID; the game-over panel reads this one, as it
+            // stood when the round ended (before this score is on it).
             DataManager.rankID = Tools.mode_id;
+            globalManager.stackMainUI.gameOverUI.SetActive(true);
             GameRank.submitRankScore(DataManager.rankID, currentScore.ToString(), (retcode) =>
             {
                 Debug.Log("StackingUp: Submit score retCode: " + retcode);
             });
-
-            globalManager.stackMainUI.gameOverUI.SetActive(true);
         }
     }
 }
