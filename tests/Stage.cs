@@ -2,6 +2,7 @@
 // stand-ins' settings at a fresh folder before the engine or the native library is first used.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Tests
@@ -10,12 +11,16 @@ namespace Tests
     {
         protected readonly string Folder;
 
+        [DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
+
         protected Stage()
         {
             Folder = Path.Combine(Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
             Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", Folder);
+            setenv("WELVABEX_DATA_DIR", Folder, 1); // the native library reads the C environment, which the line above leaves alone
         }
 
         /// <summary>Runs n frames of dt seconds.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's AudioSource, AudioClip, Animator and ParticleSystem: plain
-// values, nothing is heard or drawn. The animator's current state lasts one second and plays at
-// its speed in game time; a particle system is alive for its duration after it starts (at its
-// creation, or at Play) until Stop.
+// values, nothing is heard or drawn. An audio source is playing from Play until Stop. The
+// animator's current state lasts one second and plays at its speed in game time; a particle system
+// is alive for its duration after it starts (at its creation, or at Play) until Stop.
 using System;
 
 namespace UnityEngine
@@ -20,9 +20,11 @@ namespace UnityEngine
 
         public bool loop;
 
-        public void Play() { }
+        public bool isPlaying { get; private set; }
 
-        public void Stop() { }
+        public void Play() { isPlaying = true; }
+
+        public void Stop() { isPlaying = false; }
     }
 
     public struct AnimatorStateInfo
