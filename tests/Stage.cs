@@ -2,6 +2,7 @@
 // stand-ins' settings at a fresh folder before the engine or the native library is first used.
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 namespace Tests
@@ -10,12 +11,17 @@ namespace Tests
     {
         protected readonly string Folder;
 
+        // .NET keeps its own copy of the environment on Unix: the native stand-in reads it through getenv.
+        [DllImport("libc.so.6")]
+        private static extern int setenv(string name, string value, int overwrite);
+
         protected Stage()
         {
             Folder = Path.Combine(Path.GetTempPath(), "stage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Folder);
             Environment.SetEnvironmentVariable("WELVABEX_DATA_DIR", Folder);
+            setenv("WELVABEX_DATA_DIR", Folder, 1);
         }
 
         /// <summary>Runs n frames of dt seconds.</summary>
