@@ -39,7 +39,6 @@ public class CubeCol : MonoBehaviour {
 		{
 			speed = 8;
 		}
-		Delay();
 	}
 
 	bool isf = true;

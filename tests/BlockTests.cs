@@ -41,7 +41,7 @@ namespace Tests
             Tree.Clips();
             cubePrefab = Prefab("Prefabs/BuildingBlock/CubeFly", typeof(Renderer), typeof(Rigidbody), typeof(Collider), typeof(CubeCol));
             cubePrefab.tag = "CubeFly";
-            Prefab("Prefabs/BuildingBlock/blockFirstPlay");
+            Prefab("Prefabs/BuildingBlock/blockFirstPlay", typeof(BlockGuideUICol));
             Prefab("Particales/kubic/exp_little");
             Prefab("Particales/kubic/exp_big");
             Make<DataSetter>().reviveDiamondPrize_BuildingBlock = revivePrizes;
@@ -119,10 +119,10 @@ namespace Tests
                 .OrderBy(f => f.transform.position.y).LastOrDefault() ?? floor;
         }
 
-        /// <summary>Taps to drop the group and, when it touches, sends each touching cube its collision.</summary>
-        private void Land(GameObject[] group)
+        /// <summary>Taps to drop the group (unless told not to) and, when it touches, sends each touching cube its collision.</summary>
+        private void Land(GameObject[] group, bool tap = true)
         {
-            Swipe(0);
+            if (tap) Swipe(0);
             bool Touches(GameObject g) => g.transform.position.y <= Below(g).transform.position.y + 1.1f;
             for (int i = 0; i < 400 && !group.Any(Touches); i++)
                 Engine.Frame(1f / 120f);
@@ -138,8 +138,10 @@ namespace Tests
             GameObject[] group = Flying();
             Assert.InRange(group.Length, 3, 4);
             Assert.Equal(group.Length, group.Select(Col).Distinct().Count());
+            Frames(30);
+            Assert.All(group, g => Assert.InRange(g.transform.position.y, 8f, 9f)); // falls on its own at 5 a second
 
-            Land(group);
+            Land(group, tap: false);
             Assert.All(group, g =>
             {
                 Assert.Equal("CubeFlood", g.tag);
@@ -171,8 +173,10 @@ namespace Tests
             Assert.Equal(new[] { true, false, false }, tutorial.Select(g => g.GetComponent<CubeCol>().isFirst));
 
             Frames(62);
+            Assert.All(tutorial, g => Assert.InRange(g.transform.position.y, 5.5f, 6.5f)); // fell for its first second
             Assert.Equal(0f, CubeCol.speed);
             Assert.True(game.imgMask.activeSelf);
+            Assert.NotNull(game.transform.Find("blockFirstPlay(Clone)"));
             Swipe(0);
             Swipe(100);
             Frames(10);
@@ -184,7 +188,9 @@ namespace Tests
             Assert.True(BlockGuideUICol.isSecond);
 
             Land(tutorial);
-            Assert.True(BlockGuideUICol.isThree);
+            Assert.False(game.imgMask.activeSelf);
+            Assert.Null(game.transform.Find("blockFirstPlay(Clone)"));
+            Assert.False(BlockGuideUICol.isSecond || BlockGuideUICol.isThree);
             Frames(1);
             Assert.Equal("0", GameObject.Find("txtScore1").GetComponent<Text>().text);
             Frames(60);
@@ -211,7 +217,7 @@ namespace Tests
             Swipe(-100);
             Frames(10);
             Assert.Equal((0, 1), Facing());
-            Assert.Equal(0f, CubeCol.speed);
+            Assert.Equal(5f, CubeCol.speed);
             Swipe(15);
             Assert.Equal(30f, CubeCol.speed);
         }
