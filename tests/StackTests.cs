@@ -1,9 +1,11 @@
 // J30 the StackingUp screens, J31 the pieces, J32 the looks.
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using EvriDor.Managers;
 using EvriDor.Modules;
 using EvriDor.Tools;
+using PathologicalGames;
 using StackingUp.Managers;
 using StackingUp.Modules;
 using UnityEngine;
@@ -35,12 +37,17 @@ namespace Tests
 
         private static State GameState => GameController.Instance.CurGameState;
 
-        /// <summary>The StackingUp scene: DataSetter with the revive prices, the UI prefab with its panels, the button
-        /// click clip, and the round's controller, started by one frame. Gives the live UI.</summary>
+        private static readonly Color Red = new Color(1, 0, 0), Blue = new Color(0, 0, 1);
+
+        /// <summary>The StackingUp scene: DataSetter with the revive prices and three skins, the UI prefab with its
+        /// panels, the clips, the camera holder, the background, the two spawn pools, the Default skin's piece (4×1×4)
+        /// and the match effect, and the round's controller, started by one frame of no time with the SDK's
+        /// dispatcher running (GameLoader.Init, behind the signature check). Gives the live UI.</summary>
         private StackMainUI Scene(params int[] revivePrices)
         {
             SoundAssets();
-            Resources.Add("Audios/btnMusic", new AudioClip());
+            foreach (string clip in new[] { "btnMusic", "BeginGame", "Restart", "BrickScrape", "BrickSlice", "PerfectFreeze_1", "PerfectFreeze_2" })
+                Resources.Add("Audios/" + clip, new AudioClip());
             GameObject ui = Prefab("Prefabs/UI/UI_StackingUp", typeof(StackMainUI));
             var main = ui.GetComponent<StackMainUI>();
             main.pauseButton = Child<Button>(ui, "PauseButton");
@@ -48,6 +55,12 @@ namespace Tests
             main.pauseUI.GetComponent<PauseUI>().stackMainUI = main;
             main.skinUnlockUI = Child(ui, "SkinUnlock", false);
             main.skinUnlockText = Child<Text>(main.skinUnlockUI, "Name");
+            var revive = Child<ReviveUI>(ui, "ReviveUI", false);
+            main.reviveUI = revive.gameObject;
+            revive.btnClose = Child<Button>(revive.gameObject, "Close");
+            revive.btnVideoRevive = Child<Button>(revive.gameObject, "Video");
+            revive.btnDiamondRevive = Child<Button>(revive.gameObject, "Diamond");
+            revive.txtJiShi = Child<Text>(revive.gameObject, "Time");
             var over = Child<GameOverUI>(ui, "GameOverUI", false);
             main.gameOverUI = over.gameObject;
             over.stackMainUI = main;
@@ -66,58 +79,206 @@ namespace Tests
                 row.userScore = Child<Text>(row.gameObject, "Score");
                 over.rankRowItems[i] = row.gameObject;
             }
-            Make<DataSetter>().reviveDiamondPrize_StackingUp = revivePrices;
+
+            var setter = Make<DataSetter>();
+            setter.reviveDiamondPrize_StackingUp = revivePrices;
+            var colours = new List<ColorData> { new ColorData(new[] { Red, Blue }, 2) { bgTopColor = Red, bgBottomColor = Blue } };
+            setter.skinDataList = new List<SkinData>
+            {
+                new SkinData { skinID = "Default", isBgGradient = true, colorDataList = colours },
+                new SkinData { skinID = "Woven", colorDataList = colours, unlockConditionValue = 3 },
+                new SkinData { skinID = "Retro", colorDataList = colours, unlockConditionValue = 50, skinUnlockType = SkinData.SkinUnlockType.HighestScoreOrCommentUnlock },
+            };
+            GameObject holder = new GameObject("CameraHolder");
+            holder.AddComponent<CameraController>();
+            Child<Camera>(holder, "Main Camera");
+            var bg = Make<BgGradientCtrl>("Background");
+            bg.bgImage = bg.gameObject.AddComponent<Image>();
+            bg.bgImage.material = new Material();
+            Make<SpawnPool>("Stacks");
+            Make<SpawnPool>("Particles");
+            Prefab("Prefabs/Stacks/Default", typeof(Rigidbody), typeof(MeshRenderer), typeof(StackController)).transform.localScale = new Vector3(4, 1, 4);
+            GameObject effect = Prefab("Particales/MatchParticle", typeof(ParticleSystem), typeof(MatchParticleCtrl));
+            effect.GetComponent<MatchParticleCtrl>().particle = effect.GetComponent<ParticleSystem>();
+
+            SdkLoader.init();
             Make<StackGameController>();
-            Frames(1);
+            Frames(1, 0f);
             return GlobalManager.Instance.stackMainUI;
         }
 
-        private static ReviveUI ReviveScreen()
+        private static StackGameController Round => StackGameController.Instance;
+
+        /// <summary>A tap after the moving layer has moved for the given seconds (each layer starts on the far side
+        /// and crosses the 4 wide top layer in one move time, so half of it is a perfect placement).</summary>
+        private static void Tap(float seconds)
         {
-            var go = new GameObject("ReviveUI");
-            go.SetActive(false);
-            var revive = go.AddComponent<ReviveUI>();
-            revive.btnClose = Child<Button>(go, "Close");
-            revive.btnVideoRevive = Child<Button>(go, "Video");
-            revive.btnDiamondRevive = Child<Button>(go, "Diamond");
-            revive.txtJiShi = Child<Text>(go, "Time");
-            return revive;
+            Engine.PressMouseButton(0);
+            Frames(1, seconds);
         }
+
+        private static void Perfect() { Tap(Round.GetCurrentMoveTime() / 2); }
+
+        /// <summary>Runs frames until the game-over panel opens, which it does once the score's submit has answered.</summary>
+        private static GameOverUI Over(StackMainUI main)
+        {
+            for (int i = 0; i < 400 && !main.gameOverUI.activeSelf; i++)
+            {
+                Thread.Sleep(5);
+                Frames(1);
+            }
+            Assert.True(main.gameOverUI.activeSelf);
+            return main.gameOverUI.GetComponent<GameOverUI>();
+        }
+
+        /// <summary>The active pieces of a pool, oldest first.</summary>
+        private static List<Transform> Pieces(string pool)
+        {
+            var list = new List<Transform>();
+            foreach (Transform t in PoolManager.Pools[pool].transform)
+                if (t.gameObject.activeSelf) list.Add(t);
+            return list;
+        }
+
+        private static AudioSource Source(SoundManager.AudioSourceType type) =>
+            SoundManager.Instance.transform.Find(type.ToString()).GetComponent<AudioSource>();
 
         private static RankListItem Row(GameOverUI over, int i) => over.rankRowItems[i].GetComponent<RankListItem>();
 
         [Fact]
-        public void RoundStartBuildsTheUiAndGameOverShowsScoreBestAndTheWeekBoard()
+        public void RoundStartsOnTheBaseLayerAndAPerfectTapSnapsRaisesTheComboAndPlaysTheFreezeSound()
         {
-            GameRank.setDefaultUserInfo(Tools.mode_id, new UserInfo { userName = "Ann", headImgUrl = "1" });
-            GameRank.submitRankScore(Tools.mode_id, "7", code => { });
-            while (GameRank.getSelfRankScore(Tools.mode_id, "week") != "7") Thread.Sleep(5);
-
             StackMainUI main = Scene(20);
             Assert.True(main.gameObject.activeInHierarchy);
             Assert.Equal(State.Playing, GameState);
+            Assert.True(Source(SoundManager.AudioSourceType.UI).isPlaying);
+            Assert.Equal("BeginGame", Source(SoundManager.AudioSourceType.UI).clip.name);
+            Material bg = Object.FindObjectOfType<BgGradientCtrl>().bgImage.material;
+            Assert.Equal(Red, bg.GetColor("_FrontTopColor"));
+            List<Transform> pieces = Pieces("Stacks");
+            Assert.Equal(2, pieces.Count);
+            Assert.Equal(Vector3.zero, pieces[0].position);
+            Assert.Equal(new Vector3(-4, 1, 0), pieces[1].position); // the first layer starts on the far side, along x
 
-            StackGameController.Instance.GameOver();
-            var over = main.gameOverUI.GetComponent<GameOverUI>();
-            Assert.Equal(State.End, GameState);
-            Assert.True(over.gameObject.activeSelf);
-            Assert.False(main.pauseButton.gameObject.activeSelf);
-            Assert.Equal("0", over.score.text);
-            Assert.Equal("历史最高分 7", over.highestScore.text);
-            Assert.Equal("RankItem0 RankItem_Empty0 RankItem_Empty1",
-                string.Join(" ", over.rankRowItems[0].name, over.rankRowItems[1].name, over.rankRowItems[2].name));
-            Assert.Equal("1 Ann 7", Row(over, 0).numRank.text + " " + Row(over, 0).userName.text + " " + Row(over, 0).userScore.text);
-            Assert.Same(avatars[1], Row(over, 0).avatar.sprite);
-            Assert.False(Row(over, 1).userName.gameObject.activeSelf);
-            Assert.False(over.commentTip.activeSelf); // a player with a best score is not new
+            Tap(0.78f); // 0.1 short of the middle: within matchPosErrorRange
+            Assert.Equal(1, Round.GetCurrentScore());
+            Assert.Equal(1, Round.GetComboCount());
+            Assert.Equal(new Vector3(0, 1, 0), pieces[1].position);
+            AudioSource freeze = Source(SoundManager.AudioSourceType.StackingUp_Freeze);
+            Assert.Equal("PerfectFreeze_1", freeze.clip.name);
+            Assert.Single(Pieces("Particles"));
+            Assert.Equal(new Vector3(0, 2, -4), Pieces("Stacks")[2].position); // the next one along z
+
+            Perfect();
+            Perfect(); // the index rises with the combo, up to the last clip
+            Assert.Equal(3, Round.GetComboCount());
+            Assert.Equal("PerfectFreeze_2", freeze.clip.name);
+            Frames(120);
+            Assert.Equal(3f, CameraController.Instance.transform.position.y, 2);
         }
 
         [Fact]
-        public void NewPlayerSeesTheOfflineRowAndTheCommentTipWhoseAcceptUnlocksRetro()
+        public void APartialOverlapIsCutAndTheOverhangDrops()
+        {
+            StackMainUI main = Scene(20);
+            Perfect();
+            Tap(0.9f); // 0.5 past the top layer, along z
+            Assert.Equal(0, Round.GetComboCount());
+            Assert.Equal(2, Round.GetCurrentScore());
+            Assert.Equal(Round.BaseMoveTime, Round.GetCurrentMoveTime());
+            Assert.True(Source(SoundManager.AudioSourceType.StackingUp_Slice).isPlaying);
+            Frames(30);
+            List<Transform> pieces = Pieces("Stacks");
+            Near(new Vector3(4, 1, 3.5f), pieces[2].localScale);
+            Near(new Vector3(0, 2, 0.25f), pieces[2].position);
+            Transform overhang = pieces[3];
+            Near(new Vector3(4, 1, 0.5f), overhang.localScale);
+            Near(new Vector3(0, 2, 2.25f), overhang.position);
+            Assert.False(overhang.GetComponent<Rigidbody>().isKinematic);
+            Near(new Vector3(4, 1, 3.5f), pieces[4].localScale); // the next layer, along x
+        }
+
+        [Fact]
+        public void AMissOpensTheRevivePanelWhileAPriceIsLeftThenEndsTheRoundWithTheScoreShown()
+        {
+            StackMainUI main = Scene(20);
+            Perfect();
+            Tap(Round.GetCurrentMoveTime()); // the far side: no overlap
+            Assert.True(main.reviveUI.activeSelf);
+            Assert.Equal(State.Pause, GameState);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.False(Pieces("Stacks")[2].GetComponent<Rigidbody>().isKinematic);
+
+            main.reviveUI.GetComponent<ReviveUI>().btnVideoRevive.onClick.Invoke();
+            Assert.Equal(State.Playing, GameState);
+            Perfect(); // a new layer over the last placed one
+            Assert.Equal(2, Round.GetCurrentScore());
+            Tap(Round.GetCurrentMoveTime());
+            Assert.False(main.reviveUI.activeSelf);
+            Assert.Equal(State.End, GameState);
+            Assert.Equal("2", Over(main).score.text);
+        }
+
+        [Fact]
+        public void PerfectPlacementsFromMaxComboForResizeGrowTheLayerUpToTheBaseSize()
+        {
+            Scene(20);
+            DataSetter.Instance.maxComboForResize = 2;
+            Tap(1f); // 1 off along x: cut to 3
+            Perfect(); // combo 1, along z: no growth
+            Perfect(); // combo 2, along x: one step, a tenth of the base
+            Perfect(); // combo 3, along z: already the base size
+            Frames(30);
+            List<Transform> pieces = Pieces("Stacks"); // base, cut layer, overhang, then the three
+            Near(new Vector3(3, 1, 4), pieces[3].localScale);
+            Near(new Vector3(3.4f, 1, 4), pieces[4].localScale);
+            Near(new Vector3(3.4f, 1, 4), pieces[5].localScale);
+        }
+
+        [Fact]
+        public void FromAComboOfEightTheMoveTimeShrinksByTheAdjustRatio()
+        {
+            Scene(20);
+            for (int i = 0; i < 7; i++) Perfect();
+            Assert.Equal(1.6f, Round.GetCurrentMoveTime());
+            Perfect();
+            Assert.Equal(1.44f, Round.GetCurrentMoveTime(), 4);
+            Perfect();
+            Assert.Equal(1.296f, Round.GetCurrentMoveTime(), 4);
+        }
+
+        [Fact]
+        public void GameOverUnlocksTheSkinsTheBestReachesAndShowsTheNewBestOfAPlayerOnTheBoard()
+        {
+            GameRank.setDefaultUserInfo(Tools.mode_id, new UserInfo { userName = "Ann", headImgUrl = "1" });
+            GameRank.submitRankScore(Tools.mode_id, "2", code => { });
+            while (GameRank.getSelfRankScore(Tools.mode_id, "week") != "2") Thread.Sleep(5);
+
+            StackMainUI main = Scene();
+            for (int i = 0; i < 3; i++) Perfect();
+            Tap(Round.GetCurrentMoveTime()); // a miss with no revive price: the round ends
+            GameOverUI over = Over(main);
+            Assert.Equal(State.End, GameState);
+            Assert.False(main.pauseButton.gameObject.activeSelf);
+            Assert.Equal("3", over.score.text);
+            Assert.Equal("历史最高分 3", over.highestScore.text);
+            Assert.Equal("RankItem0 RankItem_Empty0 RankItem_Empty1",
+                string.Join(" ", over.rankRowItems[0].name, over.rankRowItems[1].name, over.rankRowItems[2].name));
+            Assert.Equal("1 Ann 3", Row(over, 0).numRank.text + " " + Row(over, 0).userName.text + " " + Row(over, 0).userScore.text);
+            Assert.Same(avatars[1], Row(over, 0).avatar.sprite);
+            Assert.False(Row(over, 1).userName.gameObject.activeSelf);
+            Assert.False(over.commentTip.activeSelf); // a player with a best score is not new
+            Assert.True(main.skinUnlockUI.activeSelf);
+            Assert.Equal("Woven", main.skinUnlockText.text);
+            Assert.Contains("\"Woven\":true,\"Soccer\":false,\"Retro\":false", File.ReadAllText(Path.Combine(Folder, "GameData.json")));
+        }
+
+        [Fact]
+        public void NewPlayerSeesTheCommentTipWhoseAcceptUnlocksRetroAndAnUnreachableBoardTheOfflineRow()
         {
             StackMainUI main = Scene(20);
             var over = main.gameOverUI.GetComponent<GameOverUI>();
-            StackGameController.Instance.GameOver();
+            main.gameOverUI.SetActive(true); // as it shows with no week board (no score on it yet)
             Assert.Equal("1 谈崩专家康纳 0", Row(over, 0).numRank.text + " " + Row(over, 0).userName.text + " " + Row(over, 0).userScore.text);
             Assert.Same(avatars[0], Row(over, 0).avatar.sprite);
             Assert.Equal("RankItem_Empty0", over.rankRowItems[1].name);
@@ -131,8 +292,11 @@ namespace Tests
             Assert.False(over.gameObject.activeSelf);
             Assert.True(main.pauseButton.gameObject.activeSelf);
             Assert.Equal(State.Playing, GameState);
+            Assert.Equal("Restart", Source(SoundManager.AudioSourceType.UI).clip.name);
+            Assert.Equal(2, Pieces("Stacks").Count); // the tower cleared down to the base layer and a new layer
 
             StackGameController.Instance.GameOver();
+            Over(main);
             Assert.True(over.commentTip.activeSelf);
             over.OnAcceptRating();
             Assert.False(over.commentTip.activeSelf);
@@ -142,6 +306,7 @@ namespace Tests
 
             over.OnRestartButton();
             StackGameController.Instance.GameOver();
+            Over(main);
             Assert.False(over.commentTip.activeSelf); // Retro already unlocked
             over.OnMainMenuButton();
             Frames(1);
@@ -184,7 +349,7 @@ namespace Tests
         public void DiamondReviveIsOfferedFromFiftyAndPaysTheNextPriceElseTheRoundEnds()
         {
             StackMainUI main = Scene(20, 100);
-            ReviveUI revive = ReviveScreen();
+            ReviveUI revive = main.reviveUI.GetComponent<ReviveUI>();
             GameRank.setSelfGoods(Tools.mode_id, 1001, 49);
             revive.gameObject.SetActive(true);
             Assert.False(revive.btnDiamondRevive.gameObject.activeSelf);
@@ -203,15 +368,15 @@ namespace Tests
             revive.btnDiamondRevive.onClick.Invoke();
             Assert.Equal(60, GameRank.getSelfGoods(Tools.mode_id, 1001, 0));
             Assert.Equal(State.End, GameState);
-            Assert.True(main.gameOverUI.activeSelf);
             Assert.False(revive.gameObject.activeSelf);
+            Over(main);
         }
 
         [Fact]
         public void VideoRevivesWhileCloseOrTheTenSecondCountdownEndsTheRound()
         {
             StackMainUI main = Scene(20);
-            ReviveUI revive = ReviveScreen();
+            ReviveUI revive = main.reviveUI.GetComponent<ReviveUI>();
             revive.gameObject.SetActive(true);
             revive.btnVideoRevive.onClick.Invoke();
             Assert.Equal(State.Playing, GameState);
@@ -220,10 +385,9 @@ namespace Tests
             revive.gameObject.SetActive(true);
             revive.btnClose.onClick.Invoke();
             Assert.Equal(State.End, GameState);
-            Assert.True(main.gameOverUI.activeSelf);
             Assert.False(revive.gameObject.activeSelf);
+            Over(main).OnRestartButton();
 
-            main.gameOverUI.GetComponent<GameOverUI>().OnRestartButton();
             revive.gameObject.SetActive(true);
             GameController.Instance.OnPauseGame(); // the countdown runs in real time
             Frames(9, 1f);
@@ -231,8 +395,8 @@ namespace Tests
             Assert.Equal(State.Pause, GameState);
             Frames(1, 1f);
             Assert.Equal(State.End, GameState);
-            Assert.True(main.gameOverUI.activeSelf);
             Assert.False(revive.gameObject.activeSelf);
+            Over(main);
         }
 
         private static T Piece<T>(Vector3 scale, int parts, int uvs) where T : StackController
@@ -348,6 +512,11 @@ namespace Tests
             Frames(41, 0.1f);
             Assert.Equal(new Color(0, 1, 0), mat.GetColor("_FrontTopColor"));
             Assert.False(bg.GetGradientUpdateStatus());
+        }
+
+        private static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True(Vector3.Distance(expected, actual) < 1e-3f, actual.ToString());
         }
 
         private static void Near(Color expected, Color actual)

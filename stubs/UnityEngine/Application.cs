@@ -87,6 +87,8 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return Engine.MousePosition; } }
 
         public static bool GetKeyDown(KeyCode key) { return Engine.keysPressed.Contains(key); }
+
+        public static bool GetMouseButtonDown(int button) { return Engine.mouseButtonsPressed.Contains(button); }
     }
 
     public static class Screen

@@ -21,6 +21,12 @@ namespace UnityEngine
         /// <summary>The key goes down (and up again) in the next frame: Input.GetKeyDown is true then.</summary>
         public static void PressKey(KeyCode key) { keysQueued.Add(key); }
 
+        internal static readonly HashSet<int> mouseButtonsPressed = new HashSet<int>();
+        private static readonly HashSet<int> mouseButtonsQueued = new HashSet<int>();
+
+        /// <summary>The mouse button goes down (and up again) in the next frame: Input.GetMouseButtonDown is true then.</summary>
+        public static void PressMouseButton(int button) { mouseButtonsQueued.Add(button); }
+
         /// <summary>
         /// Runs one frame of deltaTime seconds (real time): pending Starts, FixedUpdate (none while
         /// Time.timeScale is 0), Update, due coroutines and Invokes, LateUpdate, OnPostRender, then
@@ -32,6 +38,9 @@ namespace UnityEngine
             keysPressed.Clear();
             keysPressed.UnionWith(keysQueued);
             keysQueued.Clear();
+            mouseButtonsPressed.Clear();
+            mouseButtonsPressed.UnionWith(mouseButtonsQueued);
+            mouseButtonsQueued.Clear();
 
             World.RunStarts();
             if (Time.timeScale > 0f) World.RunMessage("FixedUpdate");

@@ -41,9 +41,13 @@ namespace UnityEngine
 
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 
+        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+
+        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+
         internal float Magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
-        internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         internal static Vector3 Cross(Vector3 a, Vector3 b)
         {
@@ -125,7 +129,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        internal static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
         internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -262,6 +266,16 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+
+        public static float Min(float a, float b) { return Math.Min(a, b); }
+
+        // Goes from 0 up to length and back down as t grows.
+        public static float PingPong(float t, float length)
+        {
+            float r = t % (2f * length);
+            if (r < 0f) r += 2f * length;
+            return length - Math.Abs(r - length);
+        }
 
         // Halves go to the even number, as Unity.
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }

@@ -1,8 +1,9 @@
 /*
  * Root script of the StackingUp UI prefab (Prefabs/UI/UI_StackingUp), which GlobalManager
  * instantiates when a round starts. It holds the pause button and the panels beneath it: the
- * pause button opens the pause panel and pauses the game, StackGameController.GameOver opens the
- * game-over panel, and ResetGame starts a fresh round. The panels hide themselves when closed.
+ * pause button opens the pause panel and pauses the game, StackGameController opens the revive
+ * panel after a missed layer and the game-over panel when the round ends, and ResetGame starts a
+ * fresh round. The panels hide themselves when closed.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +28,11 @@ namespace StackingUp.Modules
         /// Game Over panel (GameOverUI).
         /// </summary>
         public GameObject gameOverUI;
+
+        /// <summary>
+        /// Revive panel (ReviveUI), opened while the game is paused after a missed layer.
+        /// </summary>
+        public GameObject reviveUI;
 
         /// <summary>
         /// Panel announcing a newly unlocked skin.
