@@ -396,8 +396,8 @@ namespace StackingUp.Managers
             globalManager.gameCtrl.OnGameEnd();
 
             DataManager dataManager = globalManager.dataManager;
-            LastHighestScore = dataManager.HighestScore_Stack.ToString();
             int best = dataManager.HighestScore_Stack;
+            LastHighestScore = best.ToString();
             if (currentScore > best)
             {
                 dataManager.HighestScore_Stack = currentScore;
@@ -407,8 +407,7 @@ namespace StackingUp.Managers
             // Both unlock rules unlock a skin once the best score reaches its value.
             foreach (SkinData skinData in dataSetter.skinDataList)
             {
-                if (!dataManager.GameData.skinUnlockDict[skinData.skinID] && best >= skinData.unlockConditionValue
-                    && (skinData.skinUnlockType == SkinData.SkinUnlockType.HighestScore || skinData.skinUnlockType == SkinData.SkinUnlockType.HighestScoreOrCommentUnlock))
+                if (!dataManager.GameData.skinUnlockDict[skinData.skinID] && best >= skinData.unlockConditionValue)
                 {
                     dataManager.GameData.skinUnlockDict[skinData.skinID] = true;
                     globalManager.stackMainUI.DisplaySkinUnlockUI(skinData.skinID);
