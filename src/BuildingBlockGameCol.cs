@@ -291,7 +291,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 		{
 			if (null == instance)
 			{
-				instance = new BuildingBlockGameCol();
+				instance = FindObjectOfType<BuildingBlockGameCol>();
 			}
 			return instance;
 		}

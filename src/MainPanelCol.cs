@@ -398,10 +398,11 @@ public class MainPanelCol : MonoBehaviour
         WWW targetFile = new WWW(url);
         yield return new WaitUntil(() => targetFile.isDone);
         var iconTexture = targetFile.texture;
-        var iconSprite = Sprite.Create(targetFile.texture, new Rect(0, 0, iconTexture.width, iconTexture.height), new Vector2(0.5f, 0.5f));
+        var iconSprite = Sprite.Create(iconTexture, new Rect(0, 0, iconTexture.width, iconTexture.height), new Vector2(0.5f, 0.5f));
         var iconImage = button.GetComponent<Image>();
         iconImage.sprite = iconSprite;
         iconImage.SetNativeSize();
+        targetFile.Dispose();
     }
 
     #region open webView
@@ -412,6 +413,7 @@ public class MainPanelCol : MonoBehaviour
         {
             m_view1.CleanCache();
         }
+        m_view1.OnLoadComplete -= View_OnLoadComplete;
         m_view1.OnLoadComplete += View_OnLoadComplete;
         m_view1.Load("http://www.gamestudio.example/agree/user_agreement.html");
     }
@@ -423,6 +425,7 @@ public class MainPanelCol : MonoBehaviour
         {
             m_view2.CleanCache();
         }
+        m_view2.OnLoadComplete -= View_OnLoadComplete;
         m_view2.OnLoadComplete += View_OnLoadComplete;
         m_view2.Load("https://oss.gamestudio.example/privacy/yszc.html");
     }

@@ -2,7 +2,7 @@
  * Shows the saved balance and four fixed amounts the player can pick from. The picked amount is
  * held in money, and ChooseMoney highlights the matching button. The withdraw button compares the
  * saved balance with money and shows a toast when the balance is lower. Each enable rereads the
- * balance and highlights the first button.
+ * balance and picks and highlights the first amount.
  */
 using welvabex;
 using System.Collections.Generic;
@@ -17,8 +17,8 @@ public class PanelTiXian : MonoBehaviour
     private List<Button> moneyBtns = new List<Button>();
     private List<Text> moneyTxts = new List<Text>();
     /// <summary>
-    /// Selected amount that TiXianTip compares with the balance. It starts at 20 and is set by each
-    /// amount button's listener.
+    /// Selected amount that TiXianTip compares with the balance. It is 20 on each enable and is set
+    /// by each amount button's listener.
     /// </summary>
     private int money;
     /// <summary>
@@ -67,6 +67,7 @@ public class PanelTiXian : MonoBehaviour
         {
            moneyTxts[i].text = moneys[i];
         }
+        money = 20;
         ChooseMoney(0);
     }
 

@@ -2,9 +2,9 @@
  * Runs a ten-second revive offer each time the panel is shown. OnEnable resets the timer and the
  * fill image, rebinds the buttons, shows the revive button only if the rewarded ad is ready, and
  * starts two coroutines. JiShi counts the seconds down and gives up at zero, while
- * ImageCalculation drains the image over the same span. Reviving opens the ad and, if the reward
- * is earned, sets BuildingBlockGameCol.isRevive and hides the panel. Giving up plays a click
- * sound, hides the panel and sets gameJieSuan.
+ * ImageCalculation drains the image over the same span; both hold while the revive ad plays.
+ * Reviving opens the ad and, if the reward is earned, sets BuildingBlockGameCol.isRevive and hides
+ * the panel. Giving up plays a click sound, hides the panel and sets gameJieSuan.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -27,10 +27,12 @@ public class RevivePanel : MonoBehaviour {
 
     private int time = 0;
     private bool isStop;
+    private bool isWatching;
 
     void OnEnable()
     {
         isStop = false;
+        isWatching = false;
         time = 10;
         img.fillAmount = 1;
         // OnEnable runs on every show, so removing the listener before adding it keeps exactly one
@@ -77,12 +79,13 @@ public class RevivePanel : MonoBehaviour {
             }
             else
             {
+                isWatching = false;
                 welvabex.LyGames.showToast("暂无视频广告，请稍后再试");
             }
         };
 
         welvabex.OnAdCloseCallback action = (bool isReward) => {
-
+            isWatching = false;
             if (isReward)
             {
                 BuildingBlockGameCol.isRevive = true;
@@ -93,7 +96,8 @@ public class RevivePanel : MonoBehaviour {
         };
 
         // afi receives whether the ad opened, and action receives whether the reward was earned
-        // when the ad closed.
+        // when the ad closed; the countdown holds until then.
+        isWatching = true;
         welvabex.LyAds.openAd("level_fail_mfzs", afi, action);
     }
 
@@ -115,6 +119,7 @@ public class RevivePanel : MonoBehaviour {
             // This is a real-time wait, so the countdown keeps running even when Time.timeScale is
             // 0.
             yield return new WaitForSecondsRealtime(1);
+            if (isWatching) continue;
             time--;
             tipTxt.text = time+"";
             // Starting from 10, this fires after ten waits: 10, 9, … down to 0.
@@ -136,7 +141,7 @@ public class RevivePanel : MonoBehaviour {
             yield return new WaitForSecondsRealtime(0.1f);
             // Removing 0.01 every 0.1 s empties the image in about 100 steps, roughly 10 s, which
             // matches the countdown.
-            img.fillAmount -= 0.01f;
+            if (!isWatching) img.fillAmount -= 0.01f;
         }
     }
 

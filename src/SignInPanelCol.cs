@@ -42,35 +42,33 @@ public class SignInPanelCol : MonoBehaviour
         }
         //获取签到的天数
         int signNum = GameSign.getSignNum(Tools.mode_id);
+        if (GameSign.isNeedSign(Tools.mode_id) == true && signNum == 7)//如果是当前日期没 签到，并且已签到数目是7天
+        {
+            GameSign.resetSignNum(Tools.mode_id);//重置签到状态
+            signNum = 0;
+        }
         for (int i = 0; i < 7; i++)
         {
             Transform child = signInDays.GetChild(i);
             Text txtDiamond = child.GetChild(0).GetComponent<Text>();
             txtDiamond.text = string.Empty + WSingleton<DataSetter>.Instance.signInDiamondRewards[i];
-            if (GameSign.isNeedSign(Tools.mode_id) == true && signNum == 7)//如果是当前日期没 签到，并且已签到数目是7天
+            if (i < signNum)
             {
-                GameSign.resetSignNum(Tools.mode_id);//重置签到状态
+                child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_done", typeof(Sprite)) as Sprite;
+                child.GetChild(0).gameObject.SetActive(false);
+                child.GetChild(1).gameObject.SetActive(true);
+            }
+            else if (i > signNum)
+            {
+                child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_after", typeof(Sprite)) as Sprite;
+                child.GetChild(0).gameObject.SetActive(true);
+                child.GetChild(1).gameObject.SetActive(false);
             }
             else
             {
-                if (i < signNum)
-                {
-                    child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_done", typeof(Sprite)) as Sprite;
-                    child.GetChild(0).gameObject.SetActive(false);
-                    child.GetChild(1).gameObject.SetActive(true);
-                }
-                else if (i > signNum)
-                {
-                    child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_after", typeof(Sprite)) as Sprite;
-                    child.GetChild(0).gameObject.SetActive(true);
-                    child.GetChild(1).gameObject.SetActive(false);
-                }
-                else
-                {
-                    child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_today", typeof(Sprite)) as Sprite;
-                    child.GetChild(0).gameObject.SetActive(true);
-                    child.GetChild(1).gameObject.SetActive(false);
-                }
+                child.GetComponent<Image>().sprite = Resources.Load("Icons/sign_today", typeof(Sprite)) as Sprite;
+                child.GetChild(0).gameObject.SetActive(true);
+                child.GetChild(1).gameObject.SetActive(false);
             }
         }
     }

@@ -94,6 +94,7 @@ public class SkinItemBtnClick : MonoBehaviour
     }
     public void CloseBtnClick()
     {
+        if (!imgLockTips.activeSelf) return;//每个皮肤都监听关闭按钮，只由第一个处理
         WSingleton<SoundManager>.Instance.PlaySfx(SoundManager.AudioSourceType.UI, SoundManager.BrickMusic.btnMusic.ToString());
         imgLockTips.SetActive(false);
     }

@@ -12,7 +12,7 @@ public struct UniWebViewMessage
     public UniWebViewMessage(string rawMessage) : this()
     {
         this.rawMessage = rawMessage;
-        string[] schemeParts = rawMessage.Split(new string[] { "://" }, StringSplitOptions.None);
+        string[] schemeParts = rawMessage.Split(new string[] { "://" }, 2, StringSplitOptions.None);
         if (schemeParts.Length >= 2)
         {
             scheme = schemeParts[0];
@@ -28,7 +28,7 @@ public struct UniWebViewMessage
             {
                 foreach (string pair in pathParts[1].Split('&'))
                 {
-                    string[] keyValue = pair.Split('=');
+                    string[] keyValue = pair.Split(new char[] { '=' }, 2);
                     if (keyValue.Length > 1)
                     {
                         args[keyValue[0]] = WWW.UnEscapeURL(keyValue[1]);

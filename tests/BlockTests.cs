@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using EvriDor.Managers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -137,6 +138,7 @@ namespace Tests
             Frames(1);
             GameObject[] group = Flying();
             Assert.InRange(group.Length, 3, 4);
+            Assert.Same(game, BuildingBlockGameCol.Instance);
             Assert.Equal(group.Length, group.Select(Col).Distinct().Count());
             Frames(30);
             Assert.All(group, g => Assert.InRange(g.transform.position.y, 8f, 9f)); // falls on its own at 5 a second
@@ -341,6 +343,21 @@ namespace Tests
             panel.restartBtn.onClick.Invoke();
             Assert.True(BuildingBlockGameCol.gameJieSuan);
             Assert.False(panel.gameObject.activeSelf);
+
+            // A video that plays on past the countdown: its answer waits while the SDK's dispatch helper is away.
+            SdkLoader.init();
+            Object.DestroyImmediate(GameObject.Find("MainThreadDispatchHelper"));
+            BuildingBlockGameCol.isRevive = BuildingBlockGameCol.gameJieSuan = false;
+            panel.gameObject.SetActive(true);
+            var worker = new Thread(() => panel.reviveBtn.onClick.Invoke());
+            worker.Start();
+            worker.Join();
+            Frames(120, 0.1f);
+            Assert.False(BuildingBlockGameCol.gameJieSuan);
+            LyThread.init(); // the video closes with the reward
+            Frames(2);
+            Assert.True(BuildingBlockGameCol.isRevive);
+            Assert.False(BuildingBlockGameCol.gameJieSuan || panel.gameObject.activeSelf);
         }
 
         [Fact]

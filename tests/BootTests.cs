@@ -74,11 +74,15 @@ namespace Tests
             string asked = null;
             new Thread(() =>
             {
-                HttpListenerContext context = listener.GetContext();
-                asked = context.Request.Url.PathAndQuery;
-                byte[] body = Encoding.UTF8.GetBytes("{\"code\":\"0\",\"data\":\"1\"}");
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                // The switch's answer, then a page that is no JSON (a proxy's error page, say).
+                foreach (string answer in new[] { "{\"code\":\"0\",\"data\":\"1\"}", "<html>502</html>" })
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    asked = context.Request.Url.PathAndQuery;
+                    byte[] body = Encoding.UTF8.GetBytes(answer);
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
             }) { IsBackground = true }.Start();
             Environment.SetEnvironmentVariable("WWW_HOST_MAP", $"gameswitch.example=http://127.0.0.1:{port}");
             var log = new StringWriter();
@@ -89,11 +93,15 @@ namespace Tests
             // Init is what the signature check runs when it passes.
             typeof(GameLoader).GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, null);
             string boot = SceneManager.GetActiveScene().name;
-            for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == boot; i++)
+            void UntilTheSceneIsAskedFor()
             {
-                Engine.Frame(1f / 60f);
-                Thread.Sleep(5);
+                for (int i = 0; i < 600 && SceneManager.GetActiveScene().name == boot; i++)
+                {
+                    Engine.Frame(1f / 60f);
+                    Thread.Sleep(5);
+                }
             }
+            UntilTheSceneIsAskedFor();
 
             Assert.Equal("BuildingBlock", SceneManager.GetActiveScene().name);
             Assert.True(loader != null);
@@ -104,6 +112,14 @@ namespace Tests
             Assert.Equal(50, GameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1001, -1));
             Assert.Equal(0, GameRank.getSelfGoods(EvriDor.Tools.Tools.mode_id, 1002, -1));
             Assert.Equal(2, log.ToString().Split("UpdateRankInfo retCode: 0").Length - 1);
+
+            boot = "Boot";
+            SceneManager.LoadScene(boot);
+            Engine.Frame(1f / 60f);
+            loader.StartCoroutine("SendGet");
+            UntilTheSceneIsAskedFor();
+            Assert.Equal("BuildingBlock", SceneManager.GetActiveScene().name);
+            Assert.Equal(0, PlayerPrefs.GetInt("HongBao_isOpen"));
         }
     }
 }

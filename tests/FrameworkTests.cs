@@ -61,6 +61,8 @@ namespace Tests
                 Assert.Equal(42, d.highestScore_Stack);
                 Assert.Equal(0.5, d.musicVolume);
             }
+            DataManager.Instance.HighestScore_Stack = 20; // a first round under the saved best
+            Assert.Equal(42, live.highestScore_Stack);
         }
 
         [Fact]

@@ -291,6 +291,7 @@ namespace Tests
             GameRank.setSelfGoods(Mode, 1001, 0);
             SignPanel();
             Assert.Equal(0, GameSign.getSignNum(Mode));
+            Assert.Equal("TLLLLLL", Days());
             Sign();
             Assert.Equal(1, GameSign.getSignNum(Mode));
             Frames(130);

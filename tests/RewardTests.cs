@@ -262,6 +262,11 @@ namespace Tests
             Assert.False(Tree.Node(root, "bg/tipUI").activeSelf);
             Tree.Click(root, "bg/backBtn");
             Assert.False(root.activeSelf);
+
+            // Reopened after 80 was picked: the first amount is shown and checked again.
+            root.SetActive(true);
+            Assert.Equal(new[] { true, false, false, false }, Marks());
+            Assert.DoesNotContain("[toast]", Native(() => Tree.Click(root, "bg/tixianBtn")));
         }
     }
 }

@@ -39,6 +39,7 @@ namespace Tests
             int postedOn = 0, sharedOn = 0;
             ShareResponse share = null;
 
+            OnWorker(() => LyThread.post(() => throw new InvalidOperationException("a failing post")));
             OnWorker(() => LyThread.post(() => postedOn = Environment.CurrentManagedThreadId));
             // The native side answers a worker's share on the app thread it learnt in init.
             OnWorker(() => LyShare.quickShare(r => { share = r; sharedOn = Environment.CurrentManagedThreadId; }));

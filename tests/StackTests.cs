@@ -460,11 +460,17 @@ namespace Tests
             Assert.Equal(new Vector3(1, 12, 0), piece.transform.position);
 
             piece.Move(new Vector3(1, 0, 0));
+            piece.Resize(new Vector3(1, 0, 0), new Vector3(3, 1, 3));
             Frames(2, 0.1f);
             piece.gameObject.SendMessage("OnDespawned");
             Vector3 held = piece.transform.position;
             Frames(5, 0.1f);
             Assert.Equal(held, piece.transform.position);
+
+            piece.gameObject.SendMessage("OnSpawned"); // reused by its pool
+            piece.Resize(new Vector3(0, 1, 0), new Vector3(1, 1, 1));
+            Frames(4, 0.1f);
+            Assert.Equal(new Vector3(1, 1, 1), piece.GetStackScale());
         }
 
         [Fact]

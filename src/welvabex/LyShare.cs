@@ -1,10 +1,27 @@
 using System.Collections.Generic;
+using AOT;
 
 namespace welvabex
 {
 	public class LyShare
 	{
-		static List<LyShare_c.CShareResponseCallback> s_cShareResponseCallbacks = new List<LyShare_c.CShareResponseCallback>();
+		static List<ShareResponseCallback> s_shareResponseCallbacks = new List<ShareResponseCallback>();
+
+		// A static method kept in a static field, so that the native side's function pointer stays
+		// valid and an ahead-of-time build can call it back.
+		static LyShare_c.CShareResponseCallback s_cShareResponseCallback = CShareResponseCallback;
+
+		// The native side answers each share with a callback, in the order they were asked.
+		[MonoPInvokeCallback(typeof(LyShare_c.CShareResponseCallback))]
+		static void CShareResponseCallback(int result, string reason)
+		{
+			ShareResponseCallback shareResponseCallback = s_shareResponseCallbacks[0];
+			s_shareResponseCallbacks.RemoveAt(0);
+			ShareResponse share_response = new ShareResponse ();
+			share_response.shareResult = (ShareResult)result;
+			share_response.reason = reason;
+			shareResponseCallback(share_response);
+		}
 
 		static public bool isEnableShare()
 		{
@@ -23,18 +40,12 @@ namespace welvabex
 		
 		static public void quickShare(ShareResponseCallback shareResponseCallback)
 		{
-			LyShare_c.CShareResponseCallback needRemoveCallBack = null;
+			LyShare_c.CShareResponseCallback cShareResponseCallback = null;
 			if (shareResponseCallback != null) {
-				needRemoveCallBack = delegate(int result, string reason) {
-					ShareResponse share_response = new ShareResponse ();
-					share_response.shareResult = (ShareResult)result;
-					share_response.reason = reason;
-					shareResponseCallback(share_response);
-					s_cShareResponseCallbacks.Remove(needRemoveCallBack);
-				};
-				s_cShareResponseCallbacks.Add (needRemoveCallBack);
+				cShareResponseCallback = s_cShareResponseCallback;
+				s_shareResponseCallbacks.Add (shareResponseCallback);
 			}
-			LyShare_c.Welvabex_Share_quickShare(needRemoveCallBack);
+			LyShare_c.Welvabex_Share_quickShare(cShareResponseCallback);
 		}
 	}
 }

@@ -71,7 +71,11 @@ namespace welvabex
 					MainThreadDispatcher.queueMutex.ReleaseMutex();
 
 					foreach (Action action in curMsgQueue) {
-						action();
+						try {
+							action();
+						} catch (Exception e) {
+							UnityEngine.Debug.LogError(e);
+						}
 					}
 				}
 			}

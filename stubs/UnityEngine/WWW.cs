@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW : IEnumerator
+    public sealed class WWW : IEnumerator, IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
@@ -106,6 +106,9 @@ namespace UnityEngine
 
         // "%XX" escapes and '+' for a space.
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
+
+        // Lets go of the downloaded bytes.
+        public void Dispose() { data = new byte[0]; }
 
         object IEnumerator.Current { get { return null; } }
 

@@ -336,9 +336,9 @@ namespace EvriDor.Managers
             }
             set
             {
-                // Only raises the score: a lower or equal value changes neither the field nor
-                // GameData. The new value stays in memory until SaveByJson runs.
-                if (value > highestScore_Stack)
+                // Only raises the saved score: a value not above GameData's changes neither the
+                // field nor GameData. The new value stays in memory until SaveByJson runs.
+                if (value > GameData.highestScore_Stack)
                 {
                     highestScore_Stack = value;
                     GameData.highestScore_Stack = highestScore_Stack;

@@ -107,8 +107,10 @@ namespace EvriDor.Managers
                 else
                 {
                     // Waits 60 seconds, then reruns all of InitRank, which registers the defaults
-                    // again and requests both boards. Each failed request starts its own retry.
-                    StartCoroutine(UpdateRankInfoDelay());
+                    // again and requests both boards. A failed request restarts the one pending
+                    // retry, so the two boards' failures share it.
+                    StopCoroutine("UpdateRankInfoDelay");
+                    StartCoroutine("UpdateRankInfoDelay");
                 }
             });
 
@@ -122,7 +124,8 @@ namespace EvriDor.Managers
                 }
                 else
                 {
-                    StartCoroutine(UpdateRankInfoDelay());
+                    StopCoroutine("UpdateRankInfoDelay");
+                    StartCoroutine("UpdateRankInfoDelay");
                 }
             });
         }
@@ -150,9 +153,17 @@ namespace EvriDor.Managers
             }
             else
             {
-                // Only data is checked: "1" opens the switch, while "0", any other value or a
-                // request error closes it.
-                var result = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+                // Only data is checked: "1" opens the switch, while "0", any other value, a body
+                // that is no JSON or a request error closes it.
+                ResultObj result = new ResultObj();
+                try
+                {
+                    result = JsonConvert.DeserializeObject<ResultObj>(getData.text);
+                }
+                catch (JsonException e)
+                {
+                    Debug.Log(e.Message);
+                }
                 Debug.Log(result.data);
                 if (result.data == "0")
                 {

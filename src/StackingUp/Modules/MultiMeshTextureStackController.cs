@@ -41,6 +41,15 @@ namespace StackingUp.Modules
             prefabScale = transform.localScale;
         }
 
+        void OnDestroy()
+        {
+            // GetComponent<MeshFilter>().mesh made a copy of each mesh for this piece.
+            foreach (Mesh mesh in stackMeshes)
+            {
+                Destroy(mesh);
+            }
+        }
+
         public override void SetUV(Rect clipedUV)
         {
             // 计算切片后所有面与原预制体的缩放比

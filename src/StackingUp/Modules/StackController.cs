@@ -169,8 +169,8 @@ namespace StackingUp.Modules
 
             while (elaspedTime < duration)
             {
-                transform.localScale = Vector3.Slerp(startScale, targetScale, elaspedTime / duration);
-                transform.position = Vector3.Slerp(startPos, targetPos, elaspedTime / duration);
+                transform.localScale = Vector3.Lerp(startScale, targetScale, elaspedTime / duration);
+                transform.position = Vector3.Lerp(startPos, targetPos, elaspedTime / duration);
                 
                 elaspedTime += Time.deltaTime;
                 yield return null;
@@ -203,6 +203,7 @@ namespace StackingUp.Modules
         void OnDespawned()
         {
             StopAllCoroutines();
+            resize = false;
         }
     }
 }

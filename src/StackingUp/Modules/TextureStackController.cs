@@ -22,6 +22,12 @@ namespace StackingUp.Modules
             prefabScale = transform.localScale;
         }
 
+        void OnDestroy()
+        {
+            // GetComponent<MeshFilter>().mesh made a copy of the mesh for this piece.
+            Destroy(stackMesh);
+        }
+
         /// <summary>
         /// Cliping the UVs of the stack
         /// </summary>
