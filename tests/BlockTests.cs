@@ -1,4 +1,4 @@
-// J26-J28: the BuildingBlock round (BuildingBlockGameCol with CubeCol, CubeTipsCol, BaseRotate, ExpBigCol,
+// The BuildingBlock round (BuildingBlockGameCol with CubeCol, CubeTipsCol, BaseRotate, ExpBigCol,
 // BlockGuideUICol) on the scene objects it looks up, its revive panel and its game-over panel. Landings are
 // delivered as the physics engine would: OnCollisionEnter with the landed cube or floor below.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// J1: the boot scene's GameLoader, as the host example runs it, and behind the signature check.
+// The boot scene's GameLoader, as the host example runs it, and behind the signature check.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-// J21–J25: the brick jigsaw scene (BrickGameCol with its levels panel and hint shop), the guide and the pinch.
+// The brick jigsaw scene (BrickGameCol with its levels panel and hint shop), the guide and the pinch.
 using System;
 using System.IO;
 using EvriDor.Managers;

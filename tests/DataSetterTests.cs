@@ -1,4 +1,4 @@
-// J36: DataSetter's debug toggles, run by its Start as the scene holds it, and GetLevelID.
+// DataSetter's debug toggles, run by its Start as the scene holds it, and GetLevelID.
 using System.IO;
 using LitJson;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J2-J5, J10-J12: logo, game data, sound, colours, camera, game state and global values, through the engine stand-in.
+// Logo, game data, sound, colours, camera, game state and global values, through the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;

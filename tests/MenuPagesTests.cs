@@ -1,4 +1,4 @@
-// J17 skins, J18 help, J19 start page, J20 rank row: the menu's pages (common ground in MenuTests.cs).
+// Skins, help, start page, rank row: the menu's pages (common ground in MenuTests.cs).
 using System.IO;
 using System.Linq;
 using EvriDor.Managers;

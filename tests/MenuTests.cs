@@ -1,4 +1,4 @@
-// J14 main menu, J15 daily sign-in, J16 settings: the menu scene's screens, run as Unity runs them, with the
+// Main menu, daily sign-in, settings: the menu scene's screens, run as Unity runs them, with the
 // managers the boot scene leaves behind.
 using System;
 using System.Collections.Generic;
@@ -71,7 +71,7 @@ namespace Tests
     {
         private static readonly string[] Tabs = { "Game", "Rank", "Skin", "Help", "Set" };
 
-        // ---- J14 main menu ----
+        // ---- main menu ----
 
         private MainPanelCol Menu()
         {
@@ -190,7 +190,7 @@ namespace Tests
             }
         }
 
-        // ---- J15 daily sign-in ----
+        // ---- daily sign-in ----
 
         private static readonly int[] Rewards = { 5, 10, 15, 20, 25, 30, 50 };
         private Sprite done, today, later;
@@ -298,7 +298,7 @@ namespace Tests
             Assert.Equal(Rewards[0], GameRank.getSelfGoods(Mode, 1001, 0));
         }
 
-        // ---- J16 settings ----
+        // ---- settings ----
 
         private Sprite male, female;
 

@@ -1,4 +1,4 @@
-// J29: the red-envelope rewards: PlayPanel's step countdown, PanelRedEnvelope and PanelTiXian, built as
+// The red-envelope rewards: PlayPanel's step countdown, PanelRedEnvelope and PanelTiXian, built as
 // their prefabs hold the children they look up by path.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// J34 the welvabex SDK's managed side over the native stand-in; J35 UniWebViewMessage.
+// The welvabex SDK's managed side over the native stand-in; UniWebViewMessage.
 using System;
 using System.IO;
 using System.Reflection;

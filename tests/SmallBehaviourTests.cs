@@ -1,4 +1,4 @@
-// J33: the small behaviours.
+// The small behaviours.
 using System.Collections.Generic;
 using System.Threading;
 using EvriDor.Tools;

@@ -1,4 +1,4 @@
-// J30 the StackingUp screens, J31 the pieces, J32 the looks.
+// The StackingUp screens, the pieces, the looks.
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;

@@ -1,4 +1,4 @@
-// J6-J9, J13: tables, pool, messages, singletons and paths, through the engine stand-in.
+// Tables, pool, messages, singletons and paths, through the engine stand-in.
 using System;
 using System.Collections.Generic;
 using System.IO;
