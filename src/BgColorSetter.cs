@@ -33,8 +33,7 @@ public class BgColorSetter : MonoBehaviour
     private void Start()
     {
         SetAmbient();
-        int ex = 5;
-        Debug.Log("5 % 11 = " + (ex = ex % 11));
+        Debug.Log("5 % 11 = " + (5 % 11));
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
 using EvriDor.Managers;
@@ -184,31 +183,31 @@ public class BrickGameCol : MonoBehaviour {
             case 0:
                 foreach (var item in childGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/red") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/red");
                 }
                 foreach (var item in targetGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/red") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/red");
                 }
                 break;
             case 1:
                 foreach (var item in childGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/blue") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/blue");
                 }
                 foreach (var item in targetGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/blue") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/blue");
                 }
                 break;
             case 2:
                 foreach (var item in childGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/purple") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/purple");
                 }
                 foreach (var item in targetGeZi)
                 {
-                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/purple") as Sprite;
+                    item.GetComponent<Image>().sprite = Resources.Load<Sprite>("Icons/BrickWorld1/purple");
                 }
                 break;
             default:
@@ -335,9 +334,7 @@ public class BrickGameCol : MonoBehaviour {
                 if(sueHintCount > 0)
                 {
                     Dictionary<string, string> hintdata = new Dictionary<string, string>();
-                    string str1 = "level_" + currentLv;
-                    string str2 = sueHintCount + "";
-                    hintdata.Add(str1, str2);
+                    hintdata.Add("level_" + currentLv, sueHintCount + "");
                     LyAnalytics.eventNum("count_block_prompt", hintdata);
                 }
                 LyAnalytics.finishLevel("level_" + currentLv, string.Empty);

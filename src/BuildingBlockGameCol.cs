@@ -341,7 +341,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 		spheres = GameObject.Find("spheres").transform;
 		spheresPos = GameObject.Find("spheresPos").transform;
 
-		score = 000;
+		score = 0;
 
 		// A first-time player gets the fixed tutorial group; everyone else gets a random group.
 		if (EvriDor.WSingleton<EvriDor.Managers.DataManager>.Instance.GameData.isFirstBlock)
@@ -362,7 +362,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 	/// </summary>
 	void FirstPlay()
 	{
-		GameObject blockFirstPlay = Instantiate(blockFirstPlayObj, transform) as GameObject;
+		Instantiate(blockFirstPlayObj, transform);
 		for (int i = 1; i < 4; i++)
 		{
 			if (i == 1)
@@ -626,22 +626,22 @@ public class BuildingBlockGameCol : MonoBehaviour
 		// A sphere is skipped if any collider lies within 0.01 of it. Otherwise, a 7-unit upward
 		// ray that hits a landed cube excludes it, while a hit on anything else, or no hit, keeps
 		// it. Only spheres with a clear ray and a name below 10 add to firstCount.
-		foreach (var item in spheres)
+		foreach (Transform item in spheres)
 		{
-			Collider[] x = Physics.OverlapSphere(((Transform)item).transform.position, 0.01f);
+			Collider[] x = Physics.OverlapSphere(item.position, 0.01f);
 			if (x.Length == 0)
 			{
 				RaycastHit hit;
-				if (Physics.Raycast(((Transform)item).position, Vector3.up, out hit, 7))
+				if (Physics.Raycast(item.position, Vector3.up, out hit, 7))
 				{
 					if (hit.transform.tag != "CubeFlood")
-						emptySphere.Add(((Transform)item).gameObject);
+						emptySphere.Add(item.gameObject);
 				}
 				else
 				{
-					if (int.Parse(((Transform)item).gameObject.name) < 10)
+					if (int.Parse(item.gameObject.name) < 10)
 						firstCount++;
-					emptySphere.Add(((Transform)item).gameObject);
+					emptySphere.Add(item.gameObject);
 				}
 			}
 

@@ -28,7 +28,6 @@ public class FPSDisplay : MonoBehaviour
         // Exponential moving average: each frame moves the estimate 10% toward the latest unscaled
         // frame time, so 0.020 becomes 0.0198 after a 0.018-second frame.
         deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
-        float msec = deltaTime * 1000.0f;
         float fps = 1 / deltaTime;
 
         timeLeft -= Time.deltaTime;

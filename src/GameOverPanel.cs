@@ -38,8 +38,7 @@ public class GameOverPanel : MonoBehaviour
         //写入数据
         if (BuildingBlockGameCol.score > data.maxScore)
         {
-            // The cast drops any fractional part, so a score of 12.7 would be stored as 12.
-            data.maxScore = (int)BuildingBlockGameCol.score;
+            data.maxScore = BuildingBlockGameCol.score;
             DataManager.SaveByJson();
         }
 

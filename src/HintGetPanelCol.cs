@@ -86,8 +86,7 @@ public class HintGetPanelCol : MonoBehaviour
         imglHintGetBg.SetActive(false);
         if (welvabex.GameRank.getSelfGoods(Tools.mode_id, 1001, 0) >= consumeNum)
         {
-            bool isTrue = welvabex.GameRank.useSelfGoods(Tools.mode_id, 1001, consumeNum, 0);
-            if (isTrue==true)
+            if (welvabex.GameRank.useSelfGoods(Tools.mode_id, 1001, consumeNum, 0))
             {
                 welvabex.GameRank.addSelfGoods(Tools.mode_id, 1002, 10, 0);
                 txtDiamondCount.text = welvabex.GameRank.getSelfGoods(Tools.mode_id, 1001, 0) + string.Empty;

@@ -138,8 +138,7 @@ public class PanelRedEnvelope : MonoBehaviour
         btnBefore.interactable = false;
         if (PlayerPrefs.HasKey("HongBao_isOpenPage"))
         {
-            int desiredHp = PlayerPrefs.GetInt("HongBao_isOpenPage");
-            PlayerPrefs.SetInt("HongBao_isOpenPage", desiredHp+1);
+            PlayerPrefs.SetInt("HongBao_isOpenPage", PlayerPrefs.GetInt("HongBao_isOpenPage") + 1);
         }
         else
         {

@@ -52,7 +52,6 @@ public class SkinPageCol : MonoBehaviour
 
             // 设置皮肤遮罩图标
             GameObject btnMask = go.transform.Find("btnMask").gameObject;
-            Button btnSkin = btnMask.GetComponent<Button>();
             btnMask.GetComponent<Image>().sprite = Resources.Load("Icons/skin_" + dataSetter.skinDataList[i].skinID + "Unlock", typeof(Sprite)) as Sprite;
             // The mask is shown while the stored unlock flag for this skin ID is false, so only
             // locked skins stay covered.
@@ -69,7 +68,7 @@ public class SkinPageCol : MonoBehaviour
         //预留一个“即将揭晓”元素，便于扩充皮肤
         skinWait = Resources.Load("Prefabs/Birck/skinWait", typeof(GameObject)) as GameObject;
         // Created after the loop, so the placeholder always sits last in the grid.
-        GameObject waitSkin = Instantiate(skinWait, skinGrids);
+        Instantiate(skinWait, skinGrids);
         //底下的是解锁条件元素提示，初始化隐藏即可
         imgLockTips.SetActive(false);
     }

@@ -70,8 +70,7 @@ namespace welvabex
         {
             // The string comes back through the LyUtils.createStringDelegate callback; unlike the
             // rank and ad wrappers, no fixed-capacity StringBuilder is used here.
-            string str = GamePreferences_c.Welvabex_GamePreferences_getString(key, defaultValue, LyUtils.createStringDelegate);
-            return str;
+            return GamePreferences_c.Welvabex_GamePreferences_getString(key, defaultValue, LyUtils.createStringDelegate);
         }
 
         /// <summary>

@@ -187,7 +187,7 @@ namespace EvriDor.Managers
             {
                 // Seeded only when HongBao_currentMoney is absent, so saved values survive later
                 // launches.
-                PlayerPrefs.SetFloat("HongBao_currentMoney", (float)0.00);
+                PlayerPrefs.SetFloat("HongBao_currentMoney", 0f);
                 PlayerPrefs.SetInt("HongBao_indexByGame", 0);
                 PlayerPrefs.SetInt("HongBao_isGame", 0);
             }

@@ -144,7 +144,6 @@ public class ScrollViewManager : MonoBehaviour, IBeginDragHandler, IEndDragHandl
     {
         // Matches the stored target exactly, which works because the target is always a value
         // copied from the page list. If nothing matches, it returns 0.
-        int targetIndex = 0;
         if (isHor)
         {
             for (int i = 0; i < pageListHori.Count; i++)
@@ -165,7 +164,7 @@ public class ScrollViewManager : MonoBehaviour, IBeginDragHandler, IEndDragHandl
                 }
             }
         }
-        return targetIndex;
+        return 0;
     }
 }
 }

@@ -90,8 +90,7 @@ namespace EvriDor.Tools
         {
             string s = dict[iD][column];
             int i;
-            bool change = int.TryParse(s, out i);
-            if (change)
+            if (int.TryParse(s, out i))
             {
                 return i;
             }
@@ -105,8 +104,7 @@ namespace EvriDor.Tools
         {
             string s = dict[iD][column];
             float f;
-            bool change = float.TryParse(s, out f);
-            if (change)
+            if (float.TryParse(s, out f))
             {
                 return f;
             }

@@ -224,11 +224,7 @@ namespace StackingUp.Modules
                         commentTip.SetActive(true);
                         Debug.Log("Comment Tip enabled.");
 
-                        yield return new WaitUntil(() =>
-                        {
-                            bool tmpStatus = true;
-                            return isCommentTipClosed == tmpStatus;
-                        });
+                        yield return new WaitUntil(() => isCommentTipClosed);
 
                         Debug.Log("Comment Tip disabled.");
                     }
