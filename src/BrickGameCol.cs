@@ -12,7 +12,7 @@ using welvabex;
  
 using Newtonsoft.Json;
 public class BrickGameCol : MonoBehaviour {
-    int sueHintCount = 0;
+    int usedHintCount = 0;
     public GameObject PassTX;
     //部分obj 
     public GameObject rawImgPass;//RawImage
@@ -331,10 +331,10 @@ public class BrickGameCol : MonoBehaviour {
 
             if (isComparison)
             {
-                if(sueHintCount > 0)
+                if(usedHintCount > 0)
                 {
                     Dictionary<string, string> hintdata = new Dictionary<string, string>();
-                    hintdata.Add("level_" + currentLv, sueHintCount + "");
+                    hintdata.Add("level_" + currentLv, usedHintCount + "");
                     LyAnalytics.eventNum("count_block_prompt", hintdata);
                 }
                 LyAnalytics.finishLevel("level_" + currentLv, string.Empty);
@@ -517,7 +517,7 @@ public class BrickGameCol : MonoBehaviour {
                 }
             }
             isGrab = true;
-            sueHintCount++;
+            usedHintCount++;
         }
         else
         {

@@ -164,23 +164,23 @@ public class BuildingBlockGameCol : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tries the four quarter-turns of the falling group about spheresPos and stores in num the one
+	/// Tries the four quarter-turns of the falling group about spheresPos and stores in bestTurn the one
 	/// whose summed distance to pos is smallest: 1 for the start, 2 for +90, 3 for +180, 4 for
 	/// +270. It leaves the group turned +270 from where it began.
 	/// </summary>
 	void RotateCubeFly()
 	{
-		GameObject[] gameObject = GameObject.FindGameObjectsWithTag("CubeFly");
+		GameObject[] flyingCubes = GameObject.FindGameObjectsWithTag("CubeFly");
 
 		float dis1 = 0;
 		float distance = 0;
-		foreach (var game in gameObject)
+		foreach (var game in flyingCubes)
 		{
 			float dis = Vector3.Distance(game.transform.position, pos.transform.position);
 			distance += dis;
 		}
 		float distance2 = 0;
-		foreach (var game in gameObject)
+		foreach (var game in flyingCubes)
 		{
 			game.transform.RotateAround(spheresPos.position, Vector3.up, 90);
 
@@ -192,7 +192,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 		else
 			dis1 = distance2;
 		float distance3 = 0;
-		foreach (var game in gameObject)
+		foreach (var game in flyingCubes)
 		{
 			game.transform.RotateAround(spheresPos.position, Vector3.up, 90);
 
@@ -202,7 +202,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 		if (distance3 < dis1)
 			dis1 = distance3;
 		float distance4 = 0;
-		foreach (var game in gameObject)
+		foreach (var game in flyingCubes)
 		{
 			game.transform.RotateAround(spheresPos.position, Vector3.up, 90);
 
@@ -214,13 +214,13 @@ public class BuildingBlockGameCol : MonoBehaviour
 		// Ties go to the earliest orientation, because dis1 is always an exact copy of one of the
 		// sums.
 		if (dis1 == distance)
-			num = 1;
+			bestTurn = 1;
 		else if (dis1 == distance2)
-			num = 2;
+			bestTurn = 2;
 		else if (dis1 == distance3)
-			num = 3;
+			bestTurn = 3;
 		else if (dis1 == distance4)
-			num = 4;
+			bestTurn = 4;
 	}
 
 	/// <summary> 
@@ -229,31 +229,31 @@ public class BuildingBlockGameCol : MonoBehaviour
 	void RandomPosWeis()
 	{
 		RotateCubeFly();
-		GameObject[] gameObject = GameObject.FindGameObjectsWithTag("CubeFly");
-		int i = 0;
+		GameObject[] flyingCubes = GameObject.FindGameObjectsWithTag("CubeFly");
+		int angle = 0;
 		// Completes the turn from the +270 state: case 1 adds 90 to return to the start, case 2
 		// adds 180 to reach +90, case 3 subtracts 90 to reach +180, and case 4 stays. Example: if
-		// distance3 was smallest, num is 3 and the group ends 180 degrees from where it began.
-		switch (num)
+		// distance3 was smallest, bestTurn is 3 and the group ends 180 degrees from where it began.
+		switch (bestTurn)
 		{
 			case 1:
-				i = 90;
+				angle = 90;
 				break;
 			case 2:
-				i = 180;
+				angle = 180;
 				break;
 			case 3:
-				i = -90;
+				angle = -90;
 				break;
 			case 4:
-				i = 0;
+				angle = 0;
 				break;
 			default:
 				break;
 		}
-		foreach (var item in gameObject)
+		foreach (var item in flyingCubes)
 		{
-			item.transform.RotateAround(spheresPos.position, Vector3.up, i);
+			item.transform.RotateAround(spheresPos.position, Vector3.up, angle);
 		}
 	}
 
@@ -628,8 +628,8 @@ public class BuildingBlockGameCol : MonoBehaviour
 		// it. Only spheres with a clear ray and a name below 10 add to firstCount.
 		foreach (Transform item in spheres)
 		{
-			Collider[] x = Physics.OverlapSphere(item.position, 0.01f);
-			if (x.Length == 0)
+			Collider[] overlaps = Physics.OverlapSphere(item.position, 0.01f);
+			if (overlaps.Length == 0)
 			{
 				RaycastHit hit;
 				if (Physics.Raycast(item.position, Vector3.up, out hit, 7))
@@ -670,7 +670,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 					if (cubes.Count == 9)
 					{
 						EvriDor.WSingleton<EvriDor.Managers.SoundManager>.Instance.PlaySfx(EvriDor.Managers.SoundManager.AudioSourceType.brick, EvriDor.Managers.SoundManager.BrickMusic.desCubeMusic.ToString(), false);
-						float pos = cubes[0].transform.position.y;
+						float layerY = cubes[0].transform.position.y;
 
 						foreach (var it in cubes)
 						{
@@ -679,14 +679,14 @@ public class BuildingBlockGameCol : MonoBehaviour
 
 						foreach (var item1 in gamesFlood)
 						{
-							if (item1.transform.position.y > (pos + 0.3f))
+							if (item1.transform.position.y > (layerY + 0.3f))
 							{
 								item1.GetComponent<Rigidbody>().isKinematic = false;
 								CubeCol.speed = 5;
 								item1.GetComponent<CubeCol>().childXiaLuo = true;
 							}
 						}
-						bigTX.transform.position = new Vector3(0, pos - 0.5f, 0);
+						bigTX.transform.position = new Vector3(0, layerY - 0.5f, 0);
 						bigTX.SetActive(true);
 
 						// This break leaves only the current layer's scan; higher layers are still
@@ -706,7 +706,7 @@ public class BuildingBlockGameCol : MonoBehaviour
 	/// <summary>
 	/// Best orientation from RotateCubeFly, from 1 to 4.
 	/// </summary>
-	int num;
+	int bestTurn;
 
 	int colorIndex = 1;
 	public int id = 1;

@@ -41,20 +41,20 @@ public class CubeCol : MonoBehaviour {
 		}
 	}
 
-	bool isf = true;
+	bool canSignalLanding = true;
 	void Update()
 	{
 		if (childXiaLuo)
 		{
 			transform.Translate(new Vector3(0, -speed * Time.deltaTime, 0));
 		}
-		// isf makes this fire only once, even though the tag stays changed.
-		if (gameObject.tag != selfTag && isFirst && isf)
+		// canSignalLanding makes this fire only once, even though the tag stays changed.
+		if (gameObject.tag != selfTag && isFirst && canSignalLanding)
 		{
 			EvriDor.WSingleton<EvriDor.Managers.SoundManager>.Instance.PlaySfx(EvriDor.Managers.SoundManager.AudioSourceType.block, EvriDor.Managers.SoundManager.BrickMusic.floow.ToString(), false);
 			CubeTipsCol.isActive = false;
 			BuildingBlockGameCol.isCreate = true;
-			isf = false;
+			canSignalLanding = false;
 		}
 
 	}

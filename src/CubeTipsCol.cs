@@ -26,19 +26,19 @@ public class CubeTipsCol : MonoBehaviour
 			count = cubeFlys.Length;
 			for (int i = 0; i < count; i++)
 			{
-				GameObject obj = transform.GetChild(i).gameObject;
+				GameObject marker = transform.GetChild(i).gameObject;
 				RaycastHit hit;
 				Vector3 posVec3 = new Vector3(cubeFlys[i].transform.position.x, cubeFlys[0].transform.position.y, cubeFlys[i].transform.position.z);
 				if (Physics.Raycast(posVec3, Vector3.down, out hit, 15))
 				{
 
-					obj.transform.position = hit.point + new Vector3(0, 0.15f, 0);
-					obj.SetActive(true);
+					marker.transform.position = hit.point + new Vector3(0, 0.15f, 0);
+					marker.SetActive(true);
 					// Within 0.9 of the surface the marker is hidden, and within 0.3 the shared
 					// fall speed drops to 2.
 					if (Vector3.Distance(hit.point, cubeFlys[i].transform.position) <= 0.9f)
 					{
-						obj.SetActive(false);
+						marker.SetActive(false);
 						if (Vector3.Distance(hit.point, cubeFlys[i].transform.position) <= 0.3f)
 						{
 							CubeCol.speed = 2;

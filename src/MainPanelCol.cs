@@ -105,46 +105,46 @@ public class MainPanelCol : MonoBehaviour
         btnSignIn.onClick.AddListener(BtnSignInClick);
         promoButton_1.onClick.AddListener(() =>
         {
-            var stackData = new System.Collections.Generic.Dictionary<string, string>();
+            var eventParams = new System.Collections.Generic.Dictionary<string, string>();
             if (iPromoteAppData_1.open())
             {
-                stackData.Add("success", "1");
+                eventParams.Add("success", "1");
             }
             else
             {
-                stackData.Add("success", "0");
+                eventParams.Add("success", "0");
             }
-            welvabex.LyAnalytics.eventNum("count_cpht", stackData);
+            welvabex.LyAnalytics.eventNum("count_cpht", eventParams);
             CheckSDKButtonStatus();
         });
 
         promoButton_2.onClick.AddListener(() =>
         {
-            var stackData = new System.Collections.Generic.Dictionary<string, string>();
+            var eventParams = new System.Collections.Generic.Dictionary<string, string>();
             if (iPromoteAppData_2.open())
             {
-                stackData.Add("success", "1");
+                eventParams.Add("success", "1");
             }
             else 
             {
-                stackData.Add("success", "0");
+                eventParams.Add("success", "0");
             }
-            welvabex.LyAnalytics.eventNum("count_cpht", stackData);
+            welvabex.LyAnalytics.eventNum("count_cpht", eventParams);
             CheckSDKButtonStatus();
         });
         videoShareBtn.onClick.AddListener(() =>
         {
-            var stackData = new System.Collections.Generic.Dictionary<string, string>();
+            var eventParams = new System.Collections.Generic.Dictionary<string, string>();
             if (LyGames.openWhShare())
             {
-                stackData.Add("success", "1");
+                eventParams.Add("success", "1");
             }
             else
             {
-                stackData.Add("success", "0");
+                eventParams.Add("success", "0");
                 LyGames.showToast("此功能暂不支持");
             }
-            LyAnalytics.eventNum("count_whfx", stackData);
+            LyAnalytics.eventNum("count_whfx", eventParams);
         });
 
         if (GameSign.isNeedSign(Tools.mode_id))

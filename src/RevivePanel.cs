@@ -71,7 +71,7 @@ public class RevivePanel : MonoBehaviour {
     /// </summary>
     void ReviveGame()
     {
-        welvabex.OpenAdResultCallback afi = (bool isSucces) => {
+        welvabex.OpenAdResultCallback openCallback = (bool isSucces) => {
            
             if (isSucces)
             {
@@ -95,10 +95,10 @@ public class RevivePanel : MonoBehaviour {
             }
         };
 
-        // afi receives whether the ad opened, and action receives whether the reward was earned
+        // openCallback receives whether the ad opened, and action receives whether the reward was earned
         // when the ad closed; the countdown holds until then.
         isWatching = true;
-        welvabex.LyAds.openAd("level_fail_mfzs", afi, action);
+        welvabex.LyAds.openAd("level_fail_mfzs", openCallback, action);
     }
 
     /// <summary>

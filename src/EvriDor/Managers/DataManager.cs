@@ -91,8 +91,8 @@ namespace EvriDor.Managers
                 // Submits the whole profile; return code 0 logs it together with the count of
                 // goods 1001, and any other code only shows the network-error toast.
                 GameRank.submitUserInfo(Tools.Tools.mode_id, userInfo,
-                    (retcode0) => {
-                        if (retcode0 == 0)
+                    (retcode) => {
+                        if (retcode == 0)
                         {
                             Debug.Log("submit USER INFO SUCCESS\n" +
                                 "UserInfo: User_id: " + userInfo.userId +

@@ -89,7 +89,7 @@ namespace StackingUp.Modules
         {
             // Halts the countdown so a playing ad cannot time out into game over.
             StopAllCoroutines();
-            OpenAdResultCallback dt = isSucces =>
+            OpenAdResultCallback openCallback = isSucces =>
             {
                 if (isSucces)
                 {
@@ -112,7 +112,7 @@ namespace StackingUp.Modules
                 }
             };
 
-            LyAds.openAd("level_fail_mfzs", dt, callback);
+            LyAds.openAd("level_fail_mfzs", openCallback, callback);
         }
 
         void BtnNoReviveClick()
