@@ -32,16 +32,16 @@ namespace welvabex {
 
         // ------ 外部函数声明 ------
 
-        [DllImport("welvabex")]
+        [DllImport(LyUtils.WELVABEX_LIB)]
         extern internal static void Welvabex_EntryptInt_encryptValue(int value, int random, ref int encryptInt, ref int hash);
 
-        [DllImport("welvabex")]
+        [DllImport(LyUtils.WELVABEX_LIB)]
         extern internal static void Welvabex_EntryptInt_decryptValue(int encryptInt, int random, int hash, ref int value);
 
-        [DllImport("welvabex")]
+        [DllImport(LyUtils.WELVABEX_LIB)]
         extern internal static int Welvabex_EntryptInt_computeHash(int encryptInt, int random);
 
-        [DllImport("welvabex")]
+        [DllImport(LyUtils.WELVABEX_LIB)]
         extern internal static bool Welvabex_EntryptInt_verify(int encryptInt, int random, int hash);
 
         /// <summary>
