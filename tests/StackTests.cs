@@ -220,6 +220,22 @@ namespace Tests
         }
 
         [Fact]
+        public void OnAClipUvSkinAPerfectLayerShowsThePartOfTheTextureItCovers()
+        {
+            Scene(20);
+            DataSetter.Instance.skinDataList[0].clipUV = true;
+            GameObject textured = Prefab("Prefabs/Stacks/Default", typeof(Rigidbody), typeof(MeshRenderer), typeof(MeshFilter));
+            textured.GetComponent<MeshFilter>().mesh = new Mesh { uv = new Vector2[24] };
+            textured.AddComponent<TextureStackController>();
+            textured.transform.localScale = new Vector3(4, 1, 4);
+            Round.ResetGame();
+            Perfect(); // along x, from the far side onto the whole base
+            Vector2[] uv = Pieces("Stacks")[1].GetComponent<MeshFilter>().mesh.uv;
+            Assert.Equal(new Vector2(0f, 0.75f), uv[0]);
+            Assert.Equal(new Vector2(1f, 0.75f), uv[1]);
+        }
+
+        [Fact]
         public void PerfectPlacementsFromMaxComboForResizeGrowTheLayerUpToTheBaseSize()
         {
             Scene(20);

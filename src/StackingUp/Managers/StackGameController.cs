@@ -286,8 +286,8 @@ namespace StackingUp.Managers
                 {
                     scale = WithAlong(scale, Mathf.Min(size + Along(baseScale) / 10f, Along(baseScale)));
                     layer.Resize(position, scale);
-                    ClipUV(layer, position, scale);
                 }
+                ClipUV(layer, position, scale);
                 if (comboCount >= 8)
                 {
                     currentMoveTime *= dataSetter.currentMoveTimeAdjustRatio;
